@@ -1,0 +1,55 @@
+using ImageVault.Common.Data;
+using MigrationUI.Data;
+using NUnit.Framework;
+
+namespace MigrationUI.Test
+{
+    /// <summary>
+    /// Both tests go through the shared AnalysisDataStore.Instance.
+    /// </summary>
+    [TestFixture] 
+    public class AnalysisDataStoreTests
+    {
+        [TestCase]
+        public void ExportTest()
+        {
+            var analysisData = new AlbumAnalysisData();
+            // Category ids may repeat across albums (3 is in two mappings), and a mapping may hold
+            // a single category.
+            analysisData.Mappings = new[]
+                                              {
+                                                  new AlbumMapping
+                                                      {
+                                                          AlbumId = 22,
+                                                          CategoryIds = new[] {3, 5, 77},
+                                                          VaultId = 21
+                                                      },
+                                                  new AlbumMapping
+                                                      {
+                                                          AlbumId = 28,
+                                                          CategoryIds = new[] {3, 9},
+                                                          VaultId = 3
+                                                      },
+                                                  new AlbumMapping
+                                                      {
+                                                          AlbumId = 213,
+                                                          CategoryIds = new[] {13},
+                                                          VaultId = 156
+                                                      }
+                                              };
+
+            // This passes as long as Export doesn't throw; the written content isn't read back
+            // here.
+            AnalysisDataStore.Instance.Export(analysisData);
+        }
+
+        [TestCase]
+        public void ImportTest()
+        {
+            // This passes as long as Import doesn't throw, and the result isn't asserted. It
+            // doesn't call Export itself, so what it reads depends on what the store already
+            // holds.
+            AlbumAnalysisData analysisData = AnalysisDataStore.Instance.Import<AlbumAnalysisData>();
+        }
+    }
+}
