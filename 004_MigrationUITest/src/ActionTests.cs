@@ -18,8 +18,8 @@ namespace MigrationUI.Test
         [SetUp] 
         public void CollectAllActions()
         {
-            _actionAnalyzers = ActionUtility.QueryActions(ActionTypeEnum.Analyzer);
-            _actionPerformers = ActionUtility.QueryActions(ActionTypeEnum.Performer);
+            _actionAnalyzers = ActionUtility.QueryActions(ActionTypeEnum.Analyze);
+            _actionPerformers = ActionUtility.QueryActions(ActionTypeEnum.Perform);
         }
 		[TestCase]
         public void AllActionsShouldHaveTypeAndPriorityAttributes()
@@ -39,6 +39,14 @@ namespace MigrationUI.Test
             // without the attribute makes the count fall short.
             Assert.AreEqual(extractedAttributes, actions.Count);
 
+        }
+
+        [TestCase]
+        public void QueryActionsGivesOnlyTheTypeAskedLowestPriorityFirst()
+        {
+            Assert.IsTrue(_actionAnalyzers.All(action => action.ActionType == ActionTypeEnum.Analyze));
+            CollectionAssert.IsOrdered(_actionAnalyzers.Select(action => action.Priority));
+            CollectionAssert.AreEqual(new[] { 16, 20, 25, 30, 40 }, _actionPerformers.Select(action => action.Priority));
         }
     }
 }

@@ -1,5 +1,7 @@
+using System.Linq;
 using ImageVault.Common.Data;
 using MigrationUI.Data;
+using MigrationUI.Data.Iv3;
 using NUnit.Framework;
 
 namespace MigrationUI.Test
@@ -50,6 +52,28 @@ namespace MigrationUI.Test
             // doesn't call Export itself, so what it reads depends on what the store already
             // holds.
             AlbumAnalysisData analysisData = AnalysisDataStore.Instance.Import<AlbumAnalysisData>();
+        }
+
+        [TestCase]
+        public void ExportThenImportKeepsDictionariesAndNestedCategories()
+        {
+            var summer = new Iv3Category { Id = 1, Name = "Summer", SourceAlbumId = 2 };
+            summer.Categories.Add(new Iv3Category { Name = "Beach", SourceAlbumId = 5, Iv4Cat = new Category { Id = 8, Name = "Beach" } });
+            var analysisData = new CategoryAnalysisData();
+            analysisData.CategoryMap.Add(summer, new Category { Id = 7, Name = "Summer" });
+            analysisData.Operation.Add(summer, MigrationOperation.Add);
+            AnalysisDataStore.Instance.Export(analysisData);
+
+            var imported = AnalysisDataStore.Instance.Import<CategoryAnalysisData>();
+            Assert.AreEqual(7, imported.CategoryMap.Values.Single().Id);
+            Assert.AreEqual(MigrationOperation.Add, imported.Operation.Values.Single());
+            Assert.AreEqual(8, imported.CategoryMap.Keys.Single().Categories.Single().Iv4Cat.Id);
+        }
+
+        [TestCase]
+        public void LoadOfATypeNeverStoredGivesNull()
+        {
+            Assert.IsNull(AnalysisDataStore.Instance.Load<AlbumAnalysisData>());
         }
     }
 }

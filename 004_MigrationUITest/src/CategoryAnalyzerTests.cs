@@ -151,6 +151,40 @@ namespace MigrationUI.Test
         }
     }
 
+    [TestFixture]
+    public class Album2CategoryAnalyzerTests
+    {
+        /// <summary>
+        /// The album tree becomes one top-level category with the other albums nested; the nested
+        /// categories get their destination category, and the lookups of CategoryAnalysisData
+        /// find a nested album's category and the destination categories of it and its parents.
+        /// </summary>
+        [Test]
+        public void AlbumTreeBecomesNestedCategoriesThatTheAnalysisFinds()
+        {
+            var generated = new List<Iv3Category>();
+            var albums = new List<Iv3Album> { new Iv3Album("Archive", 1, -1), new Iv3Album("Summer", 2, 1), new Iv3Album("Beach", 5, 2), new Iv3Album("Winter", 3, 1) };
+            new Album2CategoryAnalyzer(new DummyAnalyzeHost()) { AddNew = (list, category) => generated.Add(category) }.Analyze(albums);
+
+            var archive = generated.Single();
+            CollectionAssert.AreEqual(new[] { "Summer", "Winter" }, archive.Categories.Select(c => c.Name));
+            var beach = archive.Categories[0].Categories.Single();
+            Assert.AreEqual(5, beach.SourceAlbumId);
+
+            var analysisData = new CategoryAnalysisData();
+            var existing = new Category { Id = 7, Name = "SUMMER" };
+            new CategoryAnalyzer(new DummyAnalyzeHost())
+                {
+                    TargetValues = new List<Category> { existing },
+                    AddNew = (iv3Category, category) => analysisData.CategoryMap.Add(iv3Category, category)
+                }.Analyze(archive);
+
+            Assert.AreSame(existing, archive.Categories[0].Iv4Cat);
+            Assert.AreSame(beach, analysisData.FindCategoryBySourceAlbumId(5));
+            CollectionAssert.AreEqual(new[] { "Beach", "SUMMER", "Archive" }, analysisData.GetIv4Categories(beach).Select(c => c.Name));
+        }
+    }
+
     /// <summary>
     /// These are marker exceptions with no data; only their type is checked.
     /// </summary>

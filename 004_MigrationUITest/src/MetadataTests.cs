@@ -49,22 +49,22 @@ namespace MigrationUI.Test
             #region TypeIntData
 
             _iv3MdTypes = new List<MetaDataType>();
-            _iv3MdTypes.Add(new iv3MDT(1, "/ImageStoreEPi/MetaDataAdmin/TypeText", 0, MustBeEnteredRules.CreateNewWithData, MetaDataTypeValueTypes.ShortTextString, false));
+            _iv3MdTypes.Add(new iv3MDT(1, "/ImageStoreEPi/MetaDataAdmin/TypeText", 0, MustBeEnteredRules.CreateNewWithData, MetaDataTypeValueTypes.Text, false));
             _iv3MdTypes.Add(new iv3MDT(2, "/ImageStoreEPi/MetaDataAdmin/TypeDate", 0, MustBeEnteredRules.CreateNewWithData, MetaDataTypeValueTypes.DateTime, false));
             _iv3MdTypes.Add(new iv3MDT(3, "/ImageStoreEPi/MetaDataAdmin/TypeCreatedDate", 1, MustBeEnteredRules.CreateNewWithData, MetaDataTypeValueTypes.DateTime, true));
             _iv3MdTypes.Add(new iv3MDT(4, "/ImageStoreEPi/MetaDataAdmin/TypeArchivedBefore", 1, MustBeEnteredRules.CreateNewWithData, MetaDataTypeValueTypes.DateTime, false));
             _iv3MdTypes.Add(new iv3MDT(5, "/ImageStoreEPi/MetaDataAdmin/TypeArchivedAfter", 1, MustBeEnteredRules.CreateNewWithData, MetaDataTypeValueTypes.DateTime, false));
             _iv3MdTypes.Add(new iv3MDT(6, "/ImageStoreEPi/MetaDataAdmin/TypeLongText", 0, MustBeEnteredRules.CreateNewWithData, MetaDataTypeValueTypes.Text, false));
 
-            // In entry 0 the names differ only in case, the types are both short text, and the
+            // In entry 0 the names differ only in case, the types are both String (Text in IV3), and the
             // descriptions differ, so tests using index 0 expect the existing definition to be
             // reused.
             TestData.Add(new Iv3MetaData { Name = "testar", Description = "iv3description", MetaDataType = _iv3MdTypes[TypeText]},
-                         new MetadataDefinition { Name = "TestAr", Description = "iv4description", MetadataType = ivcMDT.ShortText, MetadataDefinitionType = MetadataDefinitionTypes.Asset});
+                         new MetadataDefinition { Name = "TestAr", Description = "iv4description", MetadataType = ivcMDT.String, MetadataDefinitionType = MetadataDefinitionTypes.SourceValue});
             // Entry 1 has the same source fields, but its target is LongText, so the names match
             // while the types don't and a new suffixed definition is expected.
             TestData.Add(new Iv3MetaData { Name = "testar", Description = "iv3description", MetaDataType = _iv3MdTypes[TypeText]},
-                     new MetadataDefinition { Name = "TestAr", Description = "iv4description", MetadataType = ivcMDT.LongText, MetadataDefinitionType = MetadataDefinitionTypes.Asset});
+                     new MetadataDefinition { Name = "TestAr", Description = "iv4description", MetadataType = ivcMDT.LongText, MetadataDefinitionType = MetadataDefinitionTypes.SourceValue});
             
             #endregion
         }
@@ -178,10 +178,10 @@ namespace MigrationUI.Test
                                     Name = "NameConflictTest",
                                     Description = "iv4description",
                                     MetadataType = ivcMDT.LongText,
-                                    MetadataDefinitionType = MetadataDefinitionTypes.Asset
+                                    MetadataDefinitionType = MetadataDefinitionTypes.SourceValue
                                 }
                            };
-            // The source is short text and the target is LongText, so the name clash comes with a
+            // The source is Text (String in IV4) and the target is LongText, so the name clash comes with a
             // type mismatch and AddNew is expected.
             var iMD = new Iv3MetaData() { Name = "NameConflictTest", Description = "iv3description", MetaDataType = _iv3MdTypes[TypeText] };
 
@@ -202,6 +202,20 @@ namespace MigrationUI.Test
                 // here grows the set of names to avoid.
                 iIV4.Add(newMdd);
             }
+        }
+
+        [Test]
+        public void RefreshOrAddKeepsOneEntryPerSourceDefinition()
+        {
+            var analysisData = new MigrationUI.Data.MetaDataAnalysisData();
+            var planned = new MetadataDefinition { Name = "Rating" };
+            var created = new MetadataDefinition { Id = 9, Name = "Rating" };
+            analysisData.RefreshOrAdd(new Iv3MetaData { MetaDataId = 3 }, MigrationOperation.Add, planned);
+            analysisData.RefreshOrAdd(new Iv3MetaData { MetaDataId = 4 }, MigrationOperation.Reuse, planned);
+            analysisData.RefreshOrAdd(new Iv3MetaData { MetaDataId = 3 }, MigrationOperation.Add, created);
+
+            Assert.AreEqual(2, analysisData.ActionList.Count);
+            Assert.AreSame(created, analysisData.ActionList.Single(m => m.Iv3MetaData.MetaDataId == 3).Iv4MetaDataDefinition);
         }
         #endregion
     }

@@ -154,21 +154,21 @@ namespace MigrationUI.Test
 
         /// <summary>
         /// The rights arrive as a byte, while the cases are written as EffectiveAlbumRights flag
-        /// combinations. Per these cases, any set containing Administer maps to FullControl
-        /// regardless of the other bits. Delete or Move with Use maps to Contribute. View and Use
-        /// without those maps to View.
+        /// combinations. Per GetVaultRoleFromIv3, any set containing Manage maps to Administrate
+        /// regardless of the other bits. Otherwise the roles are OR-ed: Administrate gives
+        /// Administrate, Write, CreateMasters or EditMetaData give FullControl, Read or ViewOnline
+        /// give Read. No matching bit gives None.
         /// </summary>
-        [TestCase(EffectiveAlbumRights.Delete | EffectiveAlbumRights.Use | EffectiveAlbumRights.Move, VaultRoles.Contribute, "IV3 Delete|Use|Move should become Contribute")]
-        [TestCase(EffectiveAlbumRights.View | EffectiveAlbumRights.Use | EffectiveAlbumRights.Move, VaultRoles.Contribute, "IV3 View|Use|Move should become Contribute")]
-        [TestCase(EffectiveAlbumRights.Delete | EffectiveAlbumRights.Use | EffectiveAlbumRights.Move | EffectiveAlbumRights.Administer, VaultRoles.FullControl, "IV3 Delete|Use|Move|Administer should become FullControl")]
-        [TestCase(EffectiveAlbumRights.Delete | EffectiveAlbumRights.Administer | EffectiveAlbumRights.Move, VaultRoles.FullControl, "IV3 Delete|Administer|Move should become FullControl")]
-        [TestCase(EffectiveAlbumRights.Delete | EffectiveAlbumRights.Use | EffectiveAlbumRights.Move | EffectiveAlbumRights.Change, VaultRoles.Contribute, "IV3 Delete|Use|Move|Change should become Contribute")]
-        [TestCase(EffectiveAlbumRights.View | EffectiveAlbumRights.Use, VaultRoles.View, "IV3 View|Use should become View")]
-        [TestCase(EffectiveAlbumRights.Administer, VaultRoles.FullControl, "IV3 Administer should become FullControl")]
-        [TestCase(EffectiveAlbumRights.All, VaultRoles.FullControl, "IV3 All should become FullControl")]
-        [TestCase(EffectiveAlbumRights.None, VaultRoles.None, "IV3 None should become no rights")]
-        [TestCase(EffectiveAlbumRights.None | EffectiveAlbumRights.All, VaultRoles.FullControl, "IV3 None|All should become FullControl")]
-        [TestCase(EffectiveAlbumRights.View, VaultRoles.View, "IV3 View should become View")]
+        [TestCase(EffectiveAlbumRights.Manage, VaultRoles.Administrate, "IV3 Manage should become Administrate")]
+        [TestCase(EffectiveAlbumRights.Manage | EffectiveAlbumRights.Write | EffectiveAlbumRights.Read, VaultRoles.Administrate, "IV3 Manage|Write|Read should become Administrate")]
+        [TestCase(EffectiveAlbumRights.Administrate, VaultRoles.Administrate, "IV3 Administrate should become Administrate")]
+        [TestCase(EffectiveAlbumRights.Administrate | EffectiveAlbumRights.Write, VaultRoles.Administrate | VaultRoles.FullControl, "IV3 Administrate|Write should become Administrate|FullControl")]
+        [TestCase(EffectiveAlbumRights.Write | EffectiveAlbumRights.Read, VaultRoles.FullControl | VaultRoles.Read, "IV3 Write|Read should become FullControl|Read")]
+        [TestCase(EffectiveAlbumRights.CreateMasters, VaultRoles.FullControl, "IV3 CreateMasters should become FullControl")]
+        [TestCase(EffectiveAlbumRights.EditMetaData | EffectiveAlbumRights.ViewOnline, VaultRoles.FullControl | VaultRoles.Read, "IV3 EditMetaData|ViewOnline should become FullControl|Read")]
+        [TestCase(EffectiveAlbumRights.ViewOnline, VaultRoles.Read, "IV3 ViewOnline should become Read")]
+        [TestCase(EffectiveAlbumRights.Read, VaultRoles.Read, "IV3 Read should become Read")]
+        [TestCase((EffectiveAlbumRights)0, VaultRoles.None, "IV3 no rights should become None")]
         public void RightsMapping(byte rights, VaultRoles resultingRoles, string desc)
         {
             // The analyzer needs a host, but this test checks only the returned role. A host that

@@ -6,7 +6,7 @@ namespace MigrationUI.Actions
     /// <summary>
     /// Analysis only: it runs the helper with perform false, so nothing is created.
     /// </summary>
-    [ActionDefinition(Data.ActionTypeEnum.Analyze, 40, "Analyze DataObject migration.")]
+    [ActionDefinition(ActionTypeEnum.Analyze, 40, "Analyze DataObject migration.")]
     public class AnalyzeDataObjectAction : ActionBase
     {
         public override void Execute(IAnalyseHost analyseHost)

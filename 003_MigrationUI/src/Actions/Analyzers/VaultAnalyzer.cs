@@ -177,11 +177,12 @@ namespace MigrationUI.Actions.Analyzers
         public override int GetHashCode()
         {
             // Summing the per-item hashes makes the result independent of list order. Different
-            // combinations can still collide and would then be treated as equal.
+            // combinations can still collide and would then be treated as equal. Ordinal hashing,
+            // since Mono's culture-aware hash is a small sum that collides for common rights.
             int result = 42;
             foreach (var metaData in MetaDataList)
             {
-                result += StringComparer.InvariantCultureIgnoreCase.GetHashCode(metaData.MetaDataId +
+                result += StringComparer.OrdinalIgnoreCase.GetHashCode(metaData.MetaDataId +
                                                                                 metaData.AlbumMustBeEntered.ToString() +
                                                                                 metaData.MustBeEntered.ToString());
             }
@@ -189,7 +190,7 @@ namespace MigrationUI.Actions.Analyzers
             foreach (var rights in AlbumRightsList)
             {
                 result +=
-                    StringComparer.InvariantCultureIgnoreCase.GetHashCode(rights.Rights + rights.Username +
+                    StringComparer.OrdinalIgnoreCase.GetHashCode(rights.Rights + rights.Username +
                                                                           rights.IsUser.ToString());
             }
 
