@@ -257,7 +257,6 @@ namespace ImageStoreNET.Classes.Data
 				metaData.Add(md);
 			}
 			int albumId = (int)r["Album_id"];
-			Album album = FindAlbum(albumId);
 			return new DataObject
 			{
 				Id = id,
@@ -267,7 +266,7 @@ namespace ImageStoreNET.Classes.Data
 				UserName = (string)r["UserName"],
 				Categories = categories,
 				MetaData = metaData,
-				TranslatedAlbumName = album == null ? null : album.Name,
+				TranslatedAlbumName = Rows("IS_Albums").Where(a => (int)a["Album_id"] == albumId).Select(a => (string)a["AlbumName"]).FirstOrDefault(),
 				MetaDataDefaultValue = metaData.Where(m => m.DefaultShow).Select(m => m.Value).FirstOrDefault()
 			};
 		}
