@@ -1,4 +1,4 @@
-// The link editor page (jobs 4-7) as the example host runs it: a site laid out from stubs/sample/site, rendered in-process.
+// The link dialog page (render mode, action mode, the two plugins, LEConfig) as the example host runs it: a site laid out from stubs/sample/site, rendered in-process.
 using System;
 using System.IO;
 using System.Text.RegularExpressions;

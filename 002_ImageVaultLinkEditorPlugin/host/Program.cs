@@ -1,6 +1,7 @@
 // Example host for the link editor page: lays out a site folder from stubs/sample/site and renders DradeRa.aspx in-process
 // (System.Web.Hosting; Debian's xsp4 does not start under its Mono), doing the CMS host's part in the web AppDomain.
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -56,7 +57,9 @@ namespace LinkEditorHost
 		/// <summary>Runs in the web AppDomain: the page's HTML for the query string (cookie e.g. "IVLang=sv").</summary>
 		public string Render(string query, string cookie = null)
 		{
-			// The CMS host's part: its config, page and security services
+			// The CMS host's part when the site starts: the imageVault section and its config, page and security services
+			DataFactory.ConfigReader = new ImageVaultConfigurationHandler(
+				(ImageVaultConfigurationSection)ConfigurationManager.GetSection("se.meridium.epiServer.extensions/imageVault"));
 			DataFactory.Instance.IConfig = new ConfigImpl();
 			DataFactory.Instance.IPage = new CmsPages();
 			DataFactory.Instance.ISecurity = new CmsSecurity();

@@ -1,5 +1,6 @@
 // Stand-in for the IV3 CMS integration (ImageVault.EPiServer6) and the CMS framework config hook: plain config, page and
-// security services over appSettings (CmsRootDir, CmsEditUrl, CmsScriptPath, CmsLanguages, CmsPages, "/..." translations).
+// security services over appSettings (CmsRootDir, CmsEditUrl, CmsScriptPath, CmsLanguages, CmsPages, "/..." translations);
+// a missing setting reads as empty.
 using System;
 using System.Collections;
 using System.Configuration;
@@ -42,18 +43,18 @@ namespace ImageVault.EPiServer6
 
 		public static string[] Languages
 		{
-			get { return Get("CmsLanguages", "en,sv").Split(',').Select(l => l.Trim()).Where(l => l != "").ToArray(); }
+			get { return Get("CmsLanguages", "").Split(',').Select(l => l.Trim()).Where(l => l != "").ToArray(); }
 		}
 
 		/// <summary>CmsPages: "id|name|url;..."</summary>
 		public static string[][] Pages
 		{
-			get { return Get("CmsPages", "1|Start|/;2|About us|/about/;3|Contact|/contact/").Split(';').Select(p => p.Split('|')).Where(p => p.Length == 3).ToArray(); }
+			get { return Get("CmsPages", "").Split(';').Select(p => p.Split('|')).Where(p => p.Length == 3).ToArray(); }
 		}
 
 		public static string UserLanguage(string wanted)
 		{
-			return Languages.FirstOrDefault(l => string.Equals(l, wanted, StringComparison.OrdinalIgnoreCase)) ?? Languages.FirstOrDefault() ?? "en";
+			return Languages.FirstOrDefault(l => string.Equals(l, wanted, StringComparison.OrdinalIgnoreCase)) ?? Languages.FirstOrDefault() ?? "";
 		}
 	}
 
@@ -63,9 +64,9 @@ namespace ImageVault.EPiServer6
 		{
 			return key != null && key.StartsWith("/") ? CmsSettings.Get(key, fallback) : fallback;
 		}
-		public string RootDir() { return CmsSettings.Get("CmsRootDir", "/"); }
-		public string EditUrl() { return CmsSettings.Get("CmsEditUrl", "/cms/edit"); }
-		public string EPiScriptPath() { return CmsSettings.Get("CmsScriptPath", "/cms/scripts/"); }
+		public string RootDir() { return CmsSettings.Get("CmsRootDir", ""); }
+		public string EditUrl() { return CmsSettings.Get("CmsEditUrl", ""); }
+		public string EPiScriptPath() { return CmsSettings.Get("CmsScriptPath", ""); }
 		public bool GlobalizationEnabled() { return CmsSettings.Languages.Length > 1; }
 		public IEnumerable GetLanguages() { return CmsSettings.Languages.Select(l => new CultureInfo(l)).ToList(); }
 
@@ -128,10 +129,7 @@ namespace ImageVault.EPiServer6
 		{
 			if (url == null || !url.StartsWith("/"))
 				return false;
-			string path = url.Split('?', '#')[0];
-			string file = HostingEnvironment.IsHosted ? HostingEnvironment.MapPath(path)
-				: Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Uri.UnescapeDataString(path).TrimStart('/'));
-			return File.Exists(file);
+			return File.Exists(HostingEnvironment.MapPath(url.Split('?', '#')[0]));
 		}
 
 		public string GetFileManagerBrowserUrl(string pageId, string folderId, string parentId)

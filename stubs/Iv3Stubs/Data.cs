@@ -6,7 +6,7 @@ using ImageStoreNET.Constants;
 
 namespace ImageStoreNET.Constants
 {
-	public enum MustBeEnteredRules { Never, CreateNewWithData, Always }
+	public enum MustBeEnteredRules { CreateNewWithData }
 }
 
 namespace ImageStoreNET.Classes
@@ -25,22 +25,13 @@ namespace ImageStoreNET.Classes.Data
 		None = 0, Read = 1, ViewOnline = 2, EditMetaData = 4, Write = 8, CreateMasters = 16, Administrate = 32, Manage = 64
 	}
 
-	public enum MetaDataTypeValueTypes { Text, Number, Date, ShortTextString, DateTime }
+	public enum MetaDataTypeValueTypes { Text, Number, Date, DateTime }
 	public enum ConversionFormatTypes { Original, Jpeg, Gif, Png, Tiff, Eps }
 	[Flags]
-	public enum ArchiveSearchOptions { None = 0, OnlyOwnImages = 1, AllImages = 2 }
+	public enum ArchiveSearchOptions { AllImages = 2 }
 	public enum ApplicationModes2 { SelectImage = 1, SelectInsert = 2 }
 
-	public class SystemUser
-	{
-		public SystemUser(string name, bool isSystem, params string[] groups)
-		{
-			Name = name; IsSystem = isSystem; Groups = groups;
-		}
-		public string Name { get; }
-		public bool IsSystem { get; }
-		public string[] Groups { get; }
-	}
+	public class SystemUser { }
 
 	public class Album
 	{
@@ -107,6 +98,7 @@ namespace ImageStoreNET.Classes.Data
 
 	public class MetaDataType
 	{
+		// The analysis export (DataContractSerializer) needs a parameterless constructor.
 		public MetaDataType() { }
 		public MetaDataType(int id, string name, int group, MustBeEnteredRules mustBeEnteredRule, MetaDataTypeValueTypes valueType, bool isSystem)
 		{

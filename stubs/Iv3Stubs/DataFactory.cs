@@ -69,34 +69,17 @@ namespace ImageStoreNET.Classes.Data
 	public class DataFactory
 	{
 		private static DataFactory _instance;
-		private IConfig _config;
-		private IPage _page;
-		private ISecurity _security;
 
 		public static DataFactory Instance { get { return _instance ?? (_instance = new DataFactory()); } }
 		public static ImageVaultConfigurationHandler ConfigReader { get; set; }
 
-		public IConfig IConfig { get { return _config ?? (_config = new ConfigImpl()); } set { _config = value; } }
-		public IPage IPage { get { return _page ?? (_page = new CmsPages()); } set { _page = value; } }
-		public ISecurity ISecurity { get { return _security ?? (_security = new CmsSecurity()); } set { _security = value; } }
+		public IConfig IConfig { get; set; }
+		public IPage IPage { get; set; }
+		public ISecurity ISecurity { get; set; }
 
-		public SystemUser SystemUser { get { return new SystemUser("System", true); } }
+		public SystemUser SystemUser { get { return new SystemUser(); } }
 
-		private static ImageVaultConfigurationSection Section
-		{
-			get
-			{
-				if (ConfigReader == null)
-				{
-					// Not connected by a program: use the running application's own section (the CMS site).
-					var own = ConfigurationManager.GetSection("se.meridium.epiServer.extensions/imageVault") as ImageVaultConfigurationSection;
-					if (own == null)
-						throw new ImageStoreException("No imageVault configuration section.");
-					ConfigReader = new ImageVaultConfigurationHandler(own);
-				}
-				return ConfigReader.Section;
-			}
-		}
+		private static ImageVaultConfigurationSection Section { get { return ConfigReader.Section; } }
 
 		public DirectoryInfo ImageFolder { get { return new DirectoryInfo(Section.ImageFolder); } }
 
@@ -163,24 +146,14 @@ namespace ImageStoreNET.Classes.Data
 			return list;
 		}
 
-		private bool HasRights(int albumId, SystemUser user, EffectiveAlbumRights wanted)
-		{
-			if (user == null || user.IsSystem)
-				return true;
-			int rights = GetAlbumRights(albumId).Where(a => a.IsUser ? a.Username == user.Name : user.Groups.Contains(a.Username))
-				.Aggregate(0, (acc, a) => acc | a.Rights);
-			return (rights & (int)wanted) != 0;
-		}
-
-		/// <summary>Albums below parentAlbumId (0 = top) the user has any of the rights in; a null user sees all.</summary>
+		/// <summary>Albums below parentAlbumId (0 = top); the callers' user (none or the system user) sees all.</summary>
 		public AlbumList GetAlbums(int parentAlbumId, SystemUser user, EffectiveAlbumRights rights, bool recursive)
 		{
 			var list = new AlbumList();
 			foreach (DataRow r in Rows("IS_Albums").Where(r => (r.IsNull("ParentAlbumId") ? 0 : (int)r["ParentAlbumId"]) == parentAlbumId))
 			{
 				Album album = ToAlbum(r);
-				if (HasRights(album.Id, user, rights))
-					list.Add(album);
+				list.Add(album);
 				if (recursive)
 					list.AddRange(GetAlbums(album.Id, user, rights, true));
 			}
@@ -271,19 +244,10 @@ namespace ImageStoreNET.Classes.Data
 			};
 		}
 
-		/// <summary>Images of an album (0 = all albums; subAlbums adds the albums below) the user may read.</summary>
+		/// <summary>The images of the whole archive (its one caller asks for album 0, all images, as the system user).</summary>
 		public IEnumerable GetImages(int albumId, ArchiveSearchOptions options, SystemUser user, bool subAlbums)
 		{
-			var albums = albumId == 0 ? null : new[] { albumId }.Concat(subAlbums ? GetAlbums(albumId, null, 0, true).Select(a => a.Id) : new int[0]).ToList();
-			var list = new ArrayList();
-			foreach (DataRow r in Rows("IS_Images"))
-			{
-				int album = (int)r["Album_id"];
-				if ((albums == null || albums.Contains(album)) && HasRights(album, user, EffectiveAlbumRights.Read | EffectiveAlbumRights.ViewOnline)
-					&& ((options & ArchiveSearchOptions.OnlyOwnImages) == 0 || (string)r["UserName"] == user.Name))
-					list.Add(ToDataObject(r));
-			}
-			return list;
+			return new ArrayList(Rows("IS_Images").Select(ToDataObject).ToList());
 		}
 
 		/// <summary>dataObject is null when the archive has no image with that id.</summary>

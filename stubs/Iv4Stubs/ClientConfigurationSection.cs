@@ -18,7 +18,6 @@ namespace ImageVault.Client.Configuration
         public string StorePath
         {
             get { return (string)this["storePath"]; }
-            set { this["storePath"] = value; }
         }
 
         public string StoreDirectory
@@ -56,14 +55,12 @@ namespace ImageVault.Client.Configuration
         public string Key
         {
             get { return (string)this["key"]; }
-            set { this["key"] = value; }
         }
 
         [ConfigurationProperty("secret", DefaultValue = "")]
         public string Secret
         {
             get { return (string)this["secret"]; }
-            set { this["secret"] = value; }
         }
     }
 
@@ -73,7 +70,6 @@ namespace ImageVault.Client.Configuration
         public string Address
         {
             get { return (string)this["address"]; }
-            set { this["address"] = value; }
         }
     }
 }

@@ -17,9 +17,9 @@ namespace ImageVault.Common.Data
         public string LanguageCode { get; set; }
     }
 
-    public enum MetadataDefinitionTypes { SourceValue, User, Asset }
+    public enum MetadataDefinitionTypes { SourceValue, User }
 
-    public enum MetadataTypes { Undefined, DateTime, Int, String, Text, ShortText, LongText }
+    public enum MetadataTypes { Undefined, DateTime, Int, String, Text, LongText }
 
     public class MetadataDefinition
     {

@@ -14,8 +14,6 @@ namespace ImageVault.Client
     /// <summary>Everything the stand-in server holds.</summary>
     public class StoreContent
     {
-        public string SdkKey { get; set; }
-        public string SdkSecret { get; set; }
         public bool SupportsCreateLanguage { get; set; }
         public List<Category> Categories { get; set; } = new List<Category>();
         public List<Language> Languages { get; set; } = new List<Language>();
@@ -41,9 +39,6 @@ namespace ImageVault.Client
                 throw new FileNotFoundException("No ImageVault 4 store at " + StoreFile, StoreFile);
             using (var stream = File.OpenRead(StoreFile))
                 _content = (StoreContent)new DataContractSerializer(typeof(StoreContent)).ReadObject(stream);
-            var identity = config.Authentication.SdkIdentity;
-            if (identity.Key != _content.SdkKey || identity.Secret != _content.SdkSecret)
-                throw new UnauthorizedAccessException("The ImageVault 4 store does not accept the SDK identity '" + identity.Key + "'.");
         }
 
         public string StoreFile
