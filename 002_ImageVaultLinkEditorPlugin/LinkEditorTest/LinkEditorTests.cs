@@ -99,6 +99,7 @@ namespace LinkEditorTest
 			StringAssert.Contains(string.Format(dialog, "en"), Page(""));
 			StringAssert.Contains(string.Format(dialog, "sv"), Page("", "IVLang=sv"));
 			StringAssert.Contains(string.Format(dialog, "en"), Page(""));
+			StringAssert.Contains(string.Format(dialog, "sv\\u0027x"), Page("", "IVLang=sv'x"));
 			StringAssert.Contains("/cms/edit/FileManagerBrowser.aspx?id=5&folderid=0&parentid=3", Page("PageID=5&PageFolderID=x7&parentID=3"));
 		}
 	}

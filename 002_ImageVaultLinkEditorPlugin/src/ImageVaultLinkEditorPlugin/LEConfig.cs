@@ -90,7 +90,7 @@ namespace ImageVaultLinkEditorPlugin
             return "EPi.CreatePageBrowserDialog('" +
                 EditUrl +
                 "pagebrowser.aspx',document.getElementById('targetLocalPageInputValue').value,false,false, 'targetLocalPageInputInfo', 'targetLocalPageInputValue','" +
-                CurrentUserLanguage +
+                HttpUtility.JavaScriptStringEncode(CurrentUserLanguage) +
                 "', targetEPiServerPageChanged)";
         }
 

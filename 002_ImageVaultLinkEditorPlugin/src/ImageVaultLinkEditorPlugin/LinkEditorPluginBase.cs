@@ -208,7 +208,7 @@ namespace ImageVaultLinkEditorPlugin
                 sb.Append( "\r\n				if( img.AlbumName ){" );
                 sb.Append( "\r\n					disp.value = img.AlbumName + '/' + img.Title + ' [' + img.ID + ']';" );
                 sb.Append( "\r\n				}else{" );
-                sb.Append( "\r\n					if( img.id > 0 ){" );
+                sb.Append( "\r\n					if( img.ID > 0 ){" );
                 sb.Append( "\r\n						disp.value = img.Title + ' [' + img.ID + ']';" );
                 sb.Append( "\r\n					}else{" );
                 sb.Append( "\r\n						disp.value = '[" + this.EPiTranslate( "DisplayValueEditedImage", "Edited image" ) + "]';" );
