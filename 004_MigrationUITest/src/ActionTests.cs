@@ -46,6 +46,8 @@ namespace MigrationUI.Test
         {
             Assert.IsTrue(_actionAnalyzers.All(action => action.ActionType == ActionTypeEnum.Analyze));
             CollectionAssert.IsOrdered(_actionAnalyzers.Select(action => action.Priority));
+            var analyzers = _actionAnalyzers.Select(action => action.GetType()).ToList();
+            Assert.Less(analyzers.IndexOf(typeof(AnalyzeMetadataDefAction)), analyzers.IndexOf(typeof(AnalyzeVaultAction)), "vault analysis loads the stored metadata analysis");
             CollectionAssert.AreEqual(new[] { 16, 20, 25, 30, 40 }, _actionPerformers.Select(action => action.Priority));
         }
     }

@@ -104,6 +104,22 @@ namespace MigrationUI.Test
             Assert.AreEqual(3, AnalysisDataStore.Instance.Import<DataObjectMigrationData>().Mappings.Count);
         }
 
+        [Test]
+        public void ConfigurationHelperReadsOnlyTheChosenFile()
+        {
+            string destination = Path.Combine(Path.GetDirectoryName(_iv4Config), "idp.config");
+            File.WriteAllText(destination, File.ReadAllText(_iv4Config)
+                .Replace("</configSections>", "</configSections><connectionStrings><add name=\"EPiServerDB\" connectionString=\"Data Source=cms\" /></connectionStrings>")
+                .Replace("</authentication>", "<identityProvider address=\"https://idp.example.com\" /></authentication>"));
+            var helper = new ConfigurationHelper { Path = destination };
+            Assert.AreEqual("Data Source=cms", helper.EPiConnectionString, "the file's own, not one from the machine's config");
+            Assert.IsTrue(helper.HasIdp);
+
+            helper.Path = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(_iv4Config)), "iv3", "web.config");
+            Assert.AreEqual("", helper.EPiConnectionString, "a source-only file has no destination values");
+            Assert.IsFalse(helper.HasIdp);
+        }
+
         private class LineHost : IAnalyseHost
         {
             private readonly List<string> _lines;

@@ -150,6 +150,11 @@ namespace MigrationUI.Test
             Assert.IsTrue(wasInserted);
             wasInserted = aSet.Add(new RightsAndMetaData { AlbumRightsList = aRightsG, MetaDataList = aMeta4 });
             Assert.IsTrue(wasInserted);
+            // Other users and rights whose summed hashes are equal under Mono still form two groups.
+            wasInserted = aSet.Add(new RightsAndMetaData { AlbumRightsList = new List<AlbumRights> { new AlbumRights(31, "admin", true), new AlbumRights(1, "maja", true) }, MetaDataList = aMeta4 });
+            Assert.IsTrue(wasInserted);
+            wasInserted = aSet.Add(new RightsAndMetaData { AlbumRightsList = new List<AlbumRights> { new AlbumRights(5, "maria", true), new AlbumRights(0, "everyone", true) }, MetaDataList = aMeta4 });
+            Assert.IsTrue(wasInserted);
         }
 
         /// <summary>

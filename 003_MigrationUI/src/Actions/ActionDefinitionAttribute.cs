@@ -15,7 +15,7 @@ namespace MigrationUI.Actions
 
         /// <summary>
         /// Lower values appear to run earlier within the same action type, judging from the
-        /// priorities used (1, 12, 16, 40).
+        /// priorities used (1, 4, 16, 40).
         /// </summary>
         public int ActionPriority {
             get { return _actionPriority; }

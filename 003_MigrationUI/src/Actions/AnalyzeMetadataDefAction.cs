@@ -9,10 +9,10 @@ using MigrationUI.DataAccess;
 namespace MigrationUI.Actions
 {
     /// <summary>
-    /// Registered as an analyze step with priority 12. Vault analysis later loads the
+    /// Registered as an analyze step with priority 4. Vault analysis later loads the
     /// MetaDataAnalysisData stored here, so this must run before vaults are analyzed.
     /// </summary>
-    [ActionDefinition(ActionTypeEnum.Analyze, 12, "Analyze Metadata migration.")]
+    [ActionDefinition(ActionTypeEnum.Analyze, 4, "Analyze Metadata migration.")]
     public class AnalyzeMetadataDefAction : ActionBase
     {
         private IAnalyseHost _analyseHost;

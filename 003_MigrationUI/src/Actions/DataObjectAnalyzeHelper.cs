@@ -357,8 +357,8 @@ namespace MigrationUI.Actions
 
                 string extension;
                 // The original name keeps its base but takes the stored file's extension. For
-                // example, "photo.tif" with a ".jpg" file becomes "photo.jpg". Replace changes
-                // every match, so "a.tif.tif.tif" becomes "a.jpg.jpg.jpg".
+                // example, "photo.tif" with a ".jpg" file becomes "photo.jpg", and "a.tif.tif"
+                // becomes "a.tif.jpg".
                 string oldExtension = System.IO.Path.GetExtension(dataObject.OriginalFilename);
                 if (string.IsNullOrEmpty(oldExtension))
                 {
@@ -366,7 +366,7 @@ namespace MigrationUI.Actions
                 }
                 else
                 {
-                    extension = dataObject.OriginalFilename.Replace(oldExtension, file.Extension);
+                    extension = dataObject.OriginalFilename.Substring(0, dataObject.OriginalFilename.Length - oldExtension.Length) + file.Extension;
                 }
 
                 if (_perform)

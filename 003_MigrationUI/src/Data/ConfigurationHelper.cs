@@ -18,8 +18,8 @@ namespace MigrationUI.Data
         bool _hasIdp = false;
 
         /// <summary>
-        /// Setting Path clears both sections and reloads them unless the value is empty. A file
-        /// with neither section throws.
+        /// Setting Path clears both sections, their configs and HasIdp, and reloads them unless the
+        /// value is empty. A file with neither section throws.
         /// </summary>
         public string Path
         {
@@ -27,8 +27,9 @@ namespace MigrationUI.Data
             set
             {
                 _path = value;
-                // The _webConfig fields and HasIdp are not reset here, so values from an earlier
-                // path can remain.
+                _webConfigIv3 = null;
+                _webConfigIv4 = null;
+                _hasIdp = false;
                 _iv3Config = null;
                 _iv4Config = null;
                 if(_path != String.Empty)
@@ -51,11 +52,16 @@ namespace MigrationUI.Data
         {
             get
             {
-                // Returns the first connection string of the destination config as text, or an
-                // empty string when there is none.
-                if (_webConfigIv4 != null && _webConfigIv4.ConnectionStrings != null && _webConfigIv4.ConnectionStrings.ConnectionStrings.Count > 0)
+                // Returns the first connection string that the destination config file itself
+                // holds, as text, or an empty string when there is none. Those inherited from the
+                // machine's config are skipped.
+                if (_webConfigIv4 != null && _webConfigIv4.ConnectionStrings != null)
                 {
-                    return _webConfigIv4.ConnectionStrings.ConnectionStrings[0].ToString();
+                    foreach (System.Configuration.ConnectionStringSettings connectionString in _webConfigIv4.ConnectionStrings.ConnectionStrings)
+                    {
+                        if (connectionString.ElementInformation.IsPresent)
+                            return connectionString.ToString();
+                    }
                 }
 
                 return "";

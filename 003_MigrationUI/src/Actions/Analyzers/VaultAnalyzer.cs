@@ -27,7 +27,7 @@ namespace MigrationUI.Actions.Analyzers
             AnalysisDataStore.Instance.Load<MetaDataAnalysisData>();
 
         private readonly Dictionary<RightsAndMetaData, Vault> _rightsAndMetaVaultMapper =
-            new Dictionary<RightsAndMetaData, Vault>();
+            new Dictionary<RightsAndMetaData, Vault>(new RightsAndMetaComparer());
 
         public VaultAnalyzer(IAnalyseHost analyseHost) : base(analyseHost)
         {
@@ -52,8 +52,8 @@ namespace MigrationUI.Actions.Analyzers
                 MetaDataList = iv3MetaDataList
             };
 
-            // HashSet.Add returns false when an equal combination exists. Equality is by hash
-            // value only (see RightsAndMetaComparer).
+            // HashSet.Add returns false when an equal combination exists (see
+            // RightsAndMetaComparer).
             var added = _rightsAndMetaCombination.Add(rightsAndMeta);
             if (added)
             {
@@ -76,9 +76,8 @@ namespace MigrationUI.Actions.Analyzers
             }
             else
             {
-                // Matches by hash as well, consistent with the comparer. Single throws if two
-                // stored keys share the same hash.
-                Vault v = _rightsAndMetaVaultMapper.Single(x => x.Key.GetHashCode() == rightsAndMeta.GetHashCode()).Value;
+                // Matches with the same comparer as the set.
+                Vault v = _rightsAndMetaVaultMapper[rightsAndMeta];
                 OnUseExisting(album, v);
             }
         }
@@ -177,8 +176,8 @@ namespace MigrationUI.Actions.Analyzers
         public override int GetHashCode()
         {
             // Summing the per-item hashes makes the result independent of list order. Different
-            // combinations can still collide and would then be treated as equal. Ordinal hashing,
-            // since Mono's culture-aware hash is a small sum that collides for common rights.
+            // combinations can still collide; RightsAndMetaComparer.Equals tells them apart. Ordinal
+            // hashing, since Mono's culture-aware hash is a small sum that collides for common rights.
             int result = 42;
             foreach (var metaData in MetaDataList)
             {
@@ -201,12 +200,19 @@ namespace MigrationUI.Actions.Analyzers
     public class RightsAndMetaComparer : IEqualityComparer<RightsAndMetaData>
     {
         /// <summary>
-        /// Equal hash is treated as equal, so a hash collision merges unrelated albums into one
-        /// vault.
+        /// Equal when both hold the same metadata settings and rights entries, in any order, so a
+        /// hash collision does not merge unrelated albums into one vault.
         /// </summary>
         public bool Equals(RightsAndMetaData x, RightsAndMetaData y)
         {
-            return x.GetHashCode() == y.GetHashCode();
+            return Keys(x).SequenceEqual(Keys(y), StringComparer.OrdinalIgnoreCase);
+        }
+
+        private static IEnumerable<string> Keys(RightsAndMetaData data)
+        {
+            return data.MetaDataList.Select(m => "metadata|" + m.MetaDataId + "|" + m.AlbumMustBeEntered + "|" + m.MustBeEntered)
+                .Concat(data.AlbumRightsList.Select(r => "rights|" + r.Rights + "|" + r.Username + "|" + r.IsUser))
+                .OrderBy(key => key, StringComparer.OrdinalIgnoreCase);
         }
 
         public int GetHashCode(RightsAndMetaData obj)
