@@ -6,8 +6,8 @@ dotnet build ImageVaultMigration.slnx -nologo -v q || exit 1
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 mkdir -p work
 mono "$packages/nunit.consolerunner/3.16.3/tools/nunit3-console.exe" --noheader --work=work \
-	004_MigrationUITest/bin/Debug/MigrationUITest.dll \
-	002_ImageVaultLinkEditorPlugin/LinkEditorTest/bin/Debug/LinkEditorTest.dll
+	MigrationUITest/bin/Debug/MigrationUITest.dll \
+	ImageVaultLinkEditorPlugin/LinkEditorTest/bin/Debug/LinkEditorTest.dll
 status=$?
 sed -n 's/.*<test-run [^>]* passed="\([0-9]*\)" failed="\([0-9]*\)".*/\1 passed, \2 failed/p' work/TestResult.xml | head -1
 exit $status
