@@ -37,7 +37,7 @@ namespace MigrationUI.Actions
 			{
 				AddNew = AddNewCategory,
 				UseExisting = UseExistingCategory,
-				RefreshTargetValues = RefreshCatagories,
+				RefreshTargetValues = RefreshCategories,
 				Info = Info
 			};
 
@@ -75,7 +75,7 @@ namespace MigrationUI.Actions
 		/// Lets the analyzer reload destination categories between items so names taken by earlier
 		/// decisions are seen.
 		/// </summary>
-		private void RefreshCatagories(out List<Category> categories)
+		private void RefreshCategories(out List<Category> categories)
 		{
 			categories = IvDestinationViaApi.Instance.GetCategories();
 		}

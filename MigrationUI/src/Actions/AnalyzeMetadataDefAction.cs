@@ -27,7 +27,7 @@ namespace MigrationUI.Actions
             _analyseHost = analyseHost;
             _metaDataAnalysisData = new MetaDataAnalysisData();
 
-            var srcChoicMDs = IvSourceDb.Instance.GetMetaDataDefinitions();
+            var sourceMetaDataDefinitions = IvSourceDb.Instance.GetMetaDataDefinitions();
             var targetMdefs = IvDestinationViaApi.Instance.GetMetadataDefinitions();
 
             // The analyzer decides per definition whether to reuse or add. It reports back only
@@ -41,7 +41,7 @@ namespace MigrationUI.Actions
                 TargetValues = targetMdefs
             };
 
-            foreach (var iv3Mdef in srcChoicMDs)
+            foreach (var iv3Mdef in sourceMetaDataDefinitions)
             {
                 analyzer.Analyze(new Iv3MetaData(iv3Mdef));
             }
@@ -77,22 +77,22 @@ namespace MigrationUI.Actions
         /// Unrecognized warning codes are silently ignored. A new AnalyzerWarnings value needs its
         /// own branch to be reported.
         /// </summary>
-        private void Warning(Iv3MetaData iv3MetaData, AnalyzerWarnings no)
+        private void Warning(Iv3MetaData iv3MetaData, AnalyzerWarnings warning)
         {
-            if (no == AnalyzerWarnings.MddSameNameDifferentTypes)
+            if (warning == AnalyzerWarnings.MddSameNameDifferentTypes)
                 {
                     _analyseHost.Log(Level.Warning,
                     "Metadata definition, '" + iv3MetaData.Name + "', was found inIV4 but with different type. " +
                     "A serial number will be appended to the original name in IV4.");
                 }
-                else if (no == AnalyzerWarnings.MddSourceMddIsMissing)
+                else if (warning == AnalyzerWarnings.MddSourceMddIsMissing)
                 {
                     // Assumes IptcKey is set whenever this warning is raised; a null IptcKey would
                     // throw while building the message.
                     _analyseHost.Log(Level.Warning,
                         "Mapping of Metadata definition," + "'" + iv3MetaData.Name + "'" + ", " + "will be ignored since Source Metadata definition, " + "'" + iv3MetaData.IptcKey.Name + "'" + ", is missing in IV4.");
                 }
-                else if (no == AnalyzerWarnings.MddOtherSourceMddsExists)
+                else if (warning == AnalyzerWarnings.MddOtherSourceMddsExists)
                 {
                     _analyseHost.Log(Level.Warning, "Mappings of Metadata definition," + "'" + iv3MetaData.Name + "'" +
                                                     ", will be joined together with already existing mappings in IV4.");

@@ -120,9 +120,9 @@ namespace MigrationUI.Actions
 
             // Tracks definitions already reported as "will make multilingual" so analysis logs
             // each definition once.
-            var oldLanguages = new System.Collections.Generic.Dictionary<MetadataDefinition, bool>();
+            var reportedMultilingual = new System.Collections.Generic.Dictionary<MetadataDefinition, bool>();
 
-            var dob = new DataObjectMigrationData();
+            var migrationData = new DataObjectMigrationData();
             // Cache of resolved or planned languages, keyed case-insensitively by language code,
             // so each code is looked up or created once per run.
             var iv4Languages = new System.Collections.Generic.Dictionary<string, Language>(StringComparer.InvariantCultureIgnoreCase);
@@ -191,29 +191,29 @@ namespace MigrationUI.Actions
                 }
 
                 var objectCats = new System.Collections.Generic.List<Category>();
-                // Despite the name, true means every category was found. One missing category sets
+                // True while every category is found. One missing category sets
                 // it false and the object is skipped, but only after every missing one has been
                 // reported.
-                bool dataObjectCategorieisMissing = true;
-                foreach (ImageStoreNET.Classes.Data.Category x in dataObject.Categories)
+                bool allCategoriesFound = true;
+                foreach (ImageStoreNET.Classes.Data.Category iv3Category in dataObject.Categories)
                 {
-                    var cat = catData.GetIv4Category(x.Id);
+                    var cat = catData.GetIv4Category(iv3Category.Id);
                     if (cat == null)
                     {
-                        _analyseHost.Error("Cannot migrate dataobject with id {0}. Missing migrated category for Iv3Category with id {1}.", dataObject.Id, x.Id);
-                        dataObjectCategorieisMissing = false;
+                        _analyseHost.Error("Cannot migrate dataobject with id {0}. Missing migrated category for Iv3Category with id {1}.", dataObject.Id, iv3Category.Id);
+                        allCategoriesFound = false;
                     }
                     else
                         objectCats.Add(cat);
                 }
 
-                if (!dataObjectCategorieisMissing)
+                if (!allCategoriesFound)
                     continue;
 
                 var metadatums = new System.Collections.Generic.List<Metadata>();
-                // Same inverted sense: true means all metadata mapped. Each failure is logged and
+                // True while all metadata is mapped. Each failure is logged and
                 // the loop continues so every problem for the object is reported.
-                bool metadataIsMissing = true;
+                bool allMetadataFound = true;
                 foreach (ImageStoreNET.Classes.Data.MetaData md3 in dataObject.MetaData)
                 {
                     var mdMigration = metadataAnalysisData.ActionList.FirstOrDefault(a => a.Iv3MetaData.MetaDataId == md3.MetaDataId);
@@ -221,7 +221,7 @@ namespace MigrationUI.Actions
                     if (mdMigration == null)
                     {
                         _analyseHost.Error("Cannot migrate dataobject with id {0}. Missing migrated metadata definition for Iv3Metadata with id {1}.", dataObject.Id, md3.MetaDataId);
-                        metadataIsMissing = false;
+                        allMetadataFound = false;
                         continue;                        
                     }
 
@@ -231,7 +231,7 @@ namespace MigrationUI.Actions
                     if (iv4MetaDef == null || (_perform && iv4MetaDef.Id <= 0))
                     {
                         _analyseHost.Error("Cannot migrate dataobject with id {0}. Missing migrated and persisted metadata definition for Iv3Metadata with id {1}.", dataObject.Id, md3.MetaDataId);
-                        metadataIsMissing = false;
+                        allMetadataFound = false;
                         continue;                        
                     }
                     
@@ -260,15 +260,15 @@ namespace MigrationUI.Actions
                         // Reflection is used to call GetDefinedLanguages on the source metadata. A
                         // null result makes the foreach throw, which the catch below treats as a
                         // failed object.
-                        var list2 = ReflectionUtil.InvokeMethod(md3.GetType(), "GetDefinedLanguages", md3) as System.Collections.Generic.List<string>; //get all translated
-                        foreach (string s in list2)
+                        var definedLanguages = ReflectionUtil.InvokeMethod(md3.GetType(), "GetDefinedLanguages", md3) as System.Collections.Generic.List<string>; //get all translated
+                        foreach (string s in definedLanguages)
                         {
                             if (string.IsNullOrEmpty(s))
                             {
                                 continue;
                             }
-                            string value2 = md3[s];
-                            if (string.IsNullOrEmpty(value2))
+                            string translatedValue = md3[s];
+                            if (string.IsNullOrEmpty(translatedValue))
                             {
                                 continue;
                             }
@@ -323,21 +323,21 @@ namespace MigrationUI.Actions
                                 }
                                 else
                                 {
-                                    if (!oldLanguages.ContainsKey(iv4MetaDef) || !oldLanguages[iv4MetaDef])
+                                    if (!reportedMultilingual.ContainsKey(iv4MetaDef) || !reportedMultilingual[iv4MetaDef])
                                     {
                                         _analyseHost.Log(Level.Info, "Will make metadata definition '" + iv4MetaDef.Name + "' multilingual");
                                         // Add throws if the key already exists with value false.
                                         // Only true is ever stored, so the check above prevents
                                         // that.
-                                        oldLanguages.Add(iv4MetaDef, true);
+                                        reportedMultilingual.Add(iv4MetaDef, true);
                                     }
                                 }
                                 
                             }
 
-                            var metadatum2 = Metadata.CreateInstance(iv4MetaDef, lang.Id, false, false);
-                            metadatum2.Value = value2;
-                            metadatums.Add(metadatum2);
+                            var translatedMetadatum = Metadata.CreateInstance(iv4MetaDef, lang.Id, false, false);
+                            translatedMetadatum.Value = translatedValue;
+                            metadatums.Add(translatedMetadatum);
 
                             
                         }
@@ -347,31 +347,31 @@ namespace MigrationUI.Actions
                         string msg = string.Format("Error creating IV4 metadata({3}). Name: '{0}' Value: '{1}'. {2}", md3.Name, md3.Value, ex.Message, md3.MetaDataId);
                         _log.Error(msg, ex);
                         _analyseHost.Error("Cannot migrate dataobject with id {0}. {1}", dataObject.Id, msg);
-                        metadataIsMissing = false;
+                        allMetadataFound = false;
                         continue;
                     }
                 }
 
-                if (!metadataIsMissing)
+                if (!allMetadataFound)
                     continue;
 
-                string extension;
+                string filename;
                 // The original name keeps its base but takes the stored file's extension. For
                 // example, "photo.tif" with a ".jpg" file becomes "photo.jpg", and "a.tif.tif"
                 // becomes "a.tif.jpg".
                 string oldExtension = System.IO.Path.GetExtension(dataObject.OriginalFilename);
                 if (string.IsNullOrEmpty(oldExtension))
                 {
-                    extension = dataObject.OriginalFilename + file.Extension;
+                    filename = dataObject.OriginalFilename + file.Extension;
                 }
                 else
                 {
-                    extension = dataObject.OriginalFilename.Substring(0, dataObject.OriginalFilename.Length - oldExtension.Length) + file.Extension;
+                    filename = dataObject.OriginalFilename.Substring(0, dataObject.OriginalFilename.Length - oldExtension.Length) + file.Extension;
                 }
 
                 if (_perform)
                 {
-                    MediaItem iv4MediaItem = IvDestinationViaApi.Instance.CreateMediaItem(file, extension , v4Vault.Id);
+                    MediaItem iv4MediaItem = IvDestinationViaApi.Instance.CreateMediaItem(file, filename , v4Vault.Id);
 
                     // Album categories come first, then the object's own categories, which can
                     // repeat an album category.
@@ -384,16 +384,16 @@ namespace MigrationUI.Actions
                     dataObjectId.Value = dataObject.Id;
                     metadatums.Add(dataObjectId);
 
-                    var addendBy = Metadata.CreateInstance(iv3AddedByMetaDataDefinition, null, false, false, false, true);
-                    addendBy.Value = dataObject.UserName;
-                    metadatums.Add(addendBy);
+                    var addedBy = Metadata.CreateInstance(iv3AddedByMetaDataDefinition, null, false, false, false, true);
+                    addedBy.Value = dataObject.UserName;
+                    metadatums.Add(addedBy);
 
                     iv4MediaItem.Metadata = metadatums;
                     IvDestinationViaApi.Instance.SaveMediaItem(iv4MediaItem); // create the mediaitem!
 
                     // This mapping is the only record of which source object became which media
                     // item.
-                    dob.Mappings.Add(new DataObjectMapping  // make a note of the mapping
+                    migrationData.Mappings.Add(new DataObjectMapping  // make a note of the mapping
                     {
                         DataObjectId = dataObject.Id,
                         MediaItemId = iv4MediaItem.Id
@@ -401,7 +401,7 @@ namespace MigrationUI.Actions
                 }
             }
 
-            return dob;
+            return migrationData;
         }
     }
 }

@@ -24,8 +24,8 @@ namespace MigrationUI.Actions.Analyzers
                 TargetValues.FindAll(definition => definition.MetadataDefinitionType == MetadataDefinitionTypes.SourceValue).ToList();
             // Name matching ignores case; a same-name definition whose type differs forces a
             // renamed new definition instead of reuse.
-            MetadataDefinition wrongTypeMetaDefinition = sourceMetaDataDefinitions.FirstOrDefault(md => md.Name.ToLower() == metadata.Name.ToLower() && md.MetadataType != convertMetatDataType(metadata.MetaDataType.ValueType));
-            MetadataDefinition metaDefinition = sourceMetaDataDefinitions.FirstOrDefault(md => md.Name.ToLower() == metadata.Name.ToLower() && md.MetadataType == convertMetatDataType(metadata.MetaDataType.ValueType));
+            MetadataDefinition wrongTypeMetaDefinition = sourceMetaDataDefinitions.FirstOrDefault(md => md.Name.ToLower() == metadata.Name.ToLower() && md.MetadataType != ConvertMetaDataType(metadata.MetaDataType.ValueType));
+            MetadataDefinition metaDefinition = sourceMetaDataDefinitions.FirstOrDefault(md => md.Name.ToLower() == metadata.Name.ToLower() && md.MetadataType == ConvertMetaDataType(metadata.MetaDataType.ValueType));
             if (metaDefinition != null)
             {
                 // An empty description never triggers the note; a differing non-empty one is
@@ -57,7 +57,7 @@ namespace MigrationUI.Actions.Analyzers
                                                            MetadataDefinitionType = MetadataDefinitionTypes.SourceValue,
                                                            Name = tmpName,
                                                            Description = metadata.Description,
-                                                           MetadataType = convertMetatDataType(metadata.MetaDataType.ValueType),
+                                                           MetadataType = ConvertMetaDataType(metadata.MetaDataType.ValueType),
                                                        };
             AnalyzeMappings(metadata,newMetaDefinition);
 
@@ -68,7 +68,7 @@ namespace MigrationUI.Actions.Analyzers
         /// Date, Number and Text map to DateTime, Int and String; every other value type becomes
         /// Undefined.
         /// </summary>
-        private MetadataTypes convertMetatDataType(MetaDataTypeValueTypes iv3MetaDataType)
+        private MetadataTypes ConvertMetaDataType(MetaDataTypeValueTypes iv3MetaDataType)
         { 
             switch (iv3MetaDataType)
             {
