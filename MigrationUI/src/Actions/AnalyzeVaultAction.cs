@@ -27,7 +27,7 @@ namespace MigrationUI.Actions
             List<Iv3Album> iv3Albums = IvSourceDb.Instance.GetAlbums().ToList();
             _vaultList = IvDestinationViaApi.Instance.GetVaults().ToList();
 
-            VaultAnalyzer vaultAnalyzer = new VaultAnalyzer((analyseHost))
+            VaultAnalyzer vaultAnalyzer = new VaultAnalyzer(analyseHost)
             {
                 TargetValues = _vaultList,
                 AddNew = AddNew,

@@ -132,9 +132,8 @@ namespace MigrationUI.Data
     {
       foreach (var item in list)
       {
-        // The object casts force reference equality, so an equal copy of a category is not
-        // matched.
-        if ((object)item == (object)iv3Cat) return item;
+        // Compares references, so an equal copy of a category is not matched.
+        if (item == iv3Cat) return item;
 
         var top = this._findTopParentIv3Category(iv3Cat, item.Categories);
         if (top != null) return top;
@@ -200,7 +199,7 @@ namespace MigrationUI.Data
     {
       foreach (var item in parentCategory.Categories)
       {
-        if ((object)item == (object)iv3Cat)
+        if (item == iv3Cat)
         {
           // The matched item is added first, then each ancestor on the way back up, so the list
           // runs from deepest to top.

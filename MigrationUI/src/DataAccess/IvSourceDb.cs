@@ -121,15 +121,12 @@ namespace MigrationUI.DataAccess
 
         public MetaDataList GetMetaDataDefinitions()
         {
-            MetaDataList allMetadataDefinitions = DataFactory.Instance.GetMetaDataForAllAlbums();
-
-            return allMetadataDefinitions;
+            return DataFactory.Instance.GetMetaDataForAllAlbums();
         }
 
         public ConversionFormatList GetConversionFormats()
         {
-            var dataFactory = DataFactory.Instance;
-            return dataFactory.AllConversionFormats;
+            return DataFactory.Instance.AllConversionFormats;
         }
 
         public IEnumerable<Iv3Album> GetAlbums()

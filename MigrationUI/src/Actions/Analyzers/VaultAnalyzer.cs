@@ -137,26 +137,23 @@ namespace MigrationUI.Actions.Analyzers
         public VaultRoles GetVaultRoleFromIv3(int rights)
         {
             var result = VaultRoles.None;
-            var currentRights = (EffectiveAlbumRights) ((byte) (rights & 0xFF));
-            if ((byte) (currentRights & EffectiveAlbumRights.Manage) == (byte) EffectiveAlbumRights.Manage)
+            var currentRights = (EffectiveAlbumRights) (rights & 0xFF);
+            if ((currentRights & EffectiveAlbumRights.Manage) == EffectiveAlbumRights.Manage)
             {
                 result = VaultRoles.Administrate;
             }
             else
             {
-                if ((byte) (currentRights & EffectiveAlbumRights.Administrate) ==
-                    (byte) EffectiveAlbumRights.Administrate)
+                if ((currentRights & EffectiveAlbumRights.Administrate) == EffectiveAlbumRights.Administrate)
                     result |= VaultRoles.Administrate;
 
-                if ((byte) (currentRights & EffectiveAlbumRights.Write) == (byte) EffectiveAlbumRights.Write ||
-                    (byte) (currentRights & EffectiveAlbumRights.CreateMasters) ==
-                    (byte) EffectiveAlbumRights.CreateMasters ||
-                    (byte) (currentRights & EffectiveAlbumRights.EditMetaData) ==
-                    (byte) EffectiveAlbumRights.EditMetaData)
+                if ((currentRights & EffectiveAlbumRights.Write) == EffectiveAlbumRights.Write ||
+                    (currentRights & EffectiveAlbumRights.CreateMasters) == EffectiveAlbumRights.CreateMasters ||
+                    (currentRights & EffectiveAlbumRights.EditMetaData) == EffectiveAlbumRights.EditMetaData)
                     result |= VaultRoles.FullControl;
 
-                if ((byte) (currentRights & EffectiveAlbumRights.Read) == (byte) EffectiveAlbumRights.Read ||
-                    (byte) (currentRights & EffectiveAlbumRights.ViewOnline) == (byte) EffectiveAlbumRights.ViewOnline)
+                if ((currentRights & EffectiveAlbumRights.Read) == EffectiveAlbumRights.Read ||
+                    (currentRights & EffectiveAlbumRights.ViewOnline) == EffectiveAlbumRights.ViewOnline)
                     result |= VaultRoles.Read;
             }
 
