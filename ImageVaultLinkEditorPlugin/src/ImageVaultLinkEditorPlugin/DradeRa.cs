@@ -48,7 +48,7 @@ namespace ImageVaultLinkEditorPlugin
 		private static readonly log4net.ILog Log = log4net.LogManager.GetLogger(typeof(DradeRa));
 		#endregion
 
-		#region Proties
+		#region Properties
 		protected IBeldaviaLinkEditorPluginList AllPlugins {
 			get {
 				if( _allPlugins == null ) {

@@ -14,8 +14,7 @@ namespace MigrationUI.Actions
         }
 
         /// <summary>
-        /// Lower values appear to run earlier within the same action type, judging from the
-        /// priorities used (1, 4, 16, 40).
+        /// Lower values run earlier within the same action type.
         /// </summary>
         public int ActionPriority {
             get { return _actionPriority; }

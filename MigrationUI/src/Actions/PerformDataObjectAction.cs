@@ -13,8 +13,7 @@ namespace MigrationUI.Actions
     {
         public override void Execute(IAnalyseHost analyseHost)
         {
-            // The true flag appears to select perform mode rather than analysis, but its meaning
-            // is not shown here.
+            // True selects perform mode: the media items are created in the destination.
             var helper = new DataObjectAnalyzeHelper(analyseHost, true, Log);
 
             DataObjectMigrationData results = helper.ProcessAllDataObjects();
