@@ -10,7 +10,7 @@ namespace ImageVaultLinkEditorPlugin
     public class LEConfig
     {
         public const string PARAMETER_LANG = "IVLang"; 
-        private static string _currentUserLanguage { get { return HttpContext.Current.Items[PARAMETER_LANG] as string; } set { HttpContext.Current.Items[PARAMETER_LANG] = value; } } // per request: a static field kept the first user's language for everyone
+        private static string _currentUserLanguage { get { return HttpContext.Current.Items[PARAMETER_LANG] as string; } set { HttpContext.Current.Items[PARAMETER_LANG] = value; } } // per request
         public static string CurrentUserLanguage
         {
             get
